@@ -11,6 +11,7 @@ public class DeerGoofingOff : MonoBehaviour {
 	public AnimationClip runningAnimation = null;
 
 	public float shynessRadius = 3.0f;
+	public float runningSpeed = 6.0f;
 
 	private Animation theAnimation;
 	private enum DeerState
@@ -62,6 +63,15 @@ public class DeerGoofingOff : MonoBehaviour {
 		theAnimation.Play(eatingAnimation.name);
 	}
 
+	// Runs straight away from the player, on the ground plane, while the player is too close
 	void RunAway() {
+		theAnimation.CrossFade(runningAnimation.name, transitionInterval);
+		Vector3 away = transform.position - playerObject.transform.position;
+		away.y = 0;
+		if (away == Vector3.zero) {
+			return;
+		}
+		transform.rotation = Quaternion.LookRotation(away);
+		transform.position += away.normalized * runningSpeed * Time.deltaTime;
 	}
 }

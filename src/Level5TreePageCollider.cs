@@ -5,7 +5,7 @@ public class Level5TreePageCollider : MonoBehaviour {
 	void OnTriggerEnter (Collider other) {
 		if (GameState.TheState().currentGameStage == GameState.GameStage.Five
 		    && firstTime
-		  	&& GameState.TheState().horseStealingStage == GameState.HorseStealingStage.Initial) {
+		  	&& GameState.TheState().horseStealingStage == GameState.HorseStealingStage.LeftTipi) {
 			firstTime = false;
 			GameObject.Find("Entrance Trigger").GetComponent<BackgroundSound>().StopBackgroundSound();
 			GameController.controller.RunWebFunction("ShowInputTreePage", "", "", "");

@@ -18,7 +18,7 @@ public class StartingColliderScript : MonoBehaviour
         // The else belongs to the inner if. With the flag on, a repeat entry or an entry after a
         // stage has begun only marks the page as seen.
         if (showInstructionPage)
-            if (!GameState.TheState().seenInstructionPage && GameState.TheState().currentGameStage == GameStage.None)
+            if (!GameState.TheState().seenInstructionPage && GameState.TheState().currentGameStage == GameState.GameStage.One)
 	{
 		GameController.controller.RunWebFunction ("ShowInstructionPages", "", "", "");
 		GameState.TheState().seenInstructionPage = true;

@@ -250,8 +250,8 @@ public class WebPlayerMessageScript : MonoBehaviour {
 		case GameState.GameStage.One:
 			if (gameState.currentUserLevel == GameState.UserLevel.Zero) {
 				switch (gameState.levelZeroStage) {
-				case GameState.LevelZeroStage.Beginning:
-				case GameState.LevelZeroStage.OnlineSlides:
+				case GameState.LevelZeroStage.StartOfGame:
+				case GameState.LevelZeroStage.UserNameFormDone:
 					GameController.controller.GoToPage ("inputform2/inputwho.html");
 					break;
 				case GameState.LevelZeroStage.UserInfoFormDone:
