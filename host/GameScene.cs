@@ -55,9 +55,11 @@ public static class GameScene
     static AudioClip Sound(string name) => new AudioClip { name = name };
     static Texture Picture(string name) => new Texture { name = name };
 
-    static AnimationClip Clip(string name, float length = 1, float speed = 0, string atEnd = null)
+    // A clip loops unless it plays once or ends in an event.
+    static AnimationClip Clip(string name, float length = 1, float speed = 0, string atEnd = null, bool once = false)
     {
         var clip = new AnimationClip { name = name, length = length, averageSpeed = new Vector3(0, 0, speed) };
+        clip.wrapMode = once || atEnd != null ? WrapMode.Once : WrapMode.Loop;
         if (atEnd != null) clip.AddEvent(new AnimationEvent { time = length, functionName = atEnd });
         return clip;
     }
@@ -217,7 +219,7 @@ public static class GameScene
     static Arrow Bow(GameObject owner, Vector3 at, bool autoTarget)
     {
         GameObject bow = Obj("Bow and Arrow", at, owner, "bow-and-arrow");
-        Animated(bow, Clip("LongBowFullPull"), Clip("LongBowFire", 0.5f));
+        Animated(bow, Clip("LongBowFullPull", once: true), Clip("LongBowFire", 0.5f, once: true));
         GameObject arrowObj = Obj("Arrow", at, bow, "arrow", 180);
         Add<Rigidbody>(arrowObj, r => { r.isKinematic = true; r.useGravity = false; });
         Add<TrailRenderer>(arrowObj, t => t.enabled = false);
@@ -310,7 +312,7 @@ public static class GameScene
         for (int i = 1; i <= 8; i++)
         {
             GameObject wolf = Solid("Wolf " + i, At(-15 + i, 85 + i), tag: "wolf");
-            Animated(wolf, Clip("WalkInPlace"), Clip("sitidle"), Clip("idle"), Clip("WolfDies 2", 1));
+            Animated(wolf, Clip("WalkInPlace"), Clip("sitidle"), Clip("idle"), Clip("WolfDies 2", 1, once: true));
             Add<AudioSource>(wolf, a => a.clip = Sound("wolf yelp"));
             Obj("Hips", At(-15 + i, 85 + i, 0.5f), wolf).AddComponent<SkinnedMeshRenderer>();
             Add<SetWolfVisibility>(wolf);
@@ -352,7 +354,7 @@ public static class GameScene
     static void BuildStageTwo(Transform sparkles, GameObject player)
     {
         GameObject wolf = Obj("Attack Wolf", At(110, 5));
-        Animated(wolf, Clip("idleNormal"), Clip("death", 1), Clip("dead"), Clip("run"));
+        Animated(wolf, Clip("idleNormal"), Clip("death", 1, once: true), Clip("dead"), Clip("run"));
         Add<AudioSource>(wolf, a => { a.enabled = false; a.clip = Sound("growl"); });
         Obj("Knife", At(110, 5, 1), Obj("STANDARD_WOLF_", At(110, 5), wolf)).AddComponent<MeshRenderer>();
         Add<SWS.splineMove>(wolf, m => { m.waypoints = Waypoints("Attack Wolf Path", At(110, 5), At(92, 0)); m.speed = 6; });

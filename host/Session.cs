@@ -36,7 +36,7 @@ public class Session
             switch (command)
             {
                 case "page": Page(rest); Engine.Frame(); break;
-                case "send": Find(args[0]).SendMessage(args[1], args.Count > 2 ? args[2] : null); Engine.Frame(); break;
+                case "send": Send(rest); Engine.Frame(); break;
                 case "key": Key(rest); break;
                 case "hold": Engine.Hold(Input.KeyFromName(rest)); Engine.Frame(); break;
                 case "release": Engine.Release(Input.KeyFromName(rest)); Engine.Frame(); break;
@@ -93,6 +93,18 @@ public class Session
             }
         }
         return words;
+    }
+
+    // send <object> <method> [arg]: the argument is the rest of the line, as it is.
+    static void Send(string rest)
+    {
+        List<string> words = Words(rest);
+        string target = rest.StartsWith("\"") ? "\"" + words[0] + "\"" : words[0];
+        string tail = rest.Substring(target.Length).TrimStart();
+        int space = tail.IndexOf(' ');
+        string method = space < 0 ? tail : tail.Substring(0, space);
+        string arg = space < 0 ? null : tail.Substring(space + 1).Trim();
+        Find(words[0]).SendMessage(method, arg);
     }
 
     static GameObject Find(string name) =>
@@ -174,6 +186,7 @@ public class Session
         switch (v)
         {
             case null: return "null";
+            case Material m: return m.ToString();
             case UnityEngine.Object o: return o ? o.name : "destroyed";
             case string s: return "\"" + s + "\"";
             case float f: return f.ToString("0.###", CultureInfo.InvariantCulture);

@@ -75,6 +75,7 @@ public class DatabaseAccess : MonoBehaviour {
         {
             case DatabaseTask.PayloadType.JSON:
                 Debug.Log("-----Error------- DB task has obsolete payload type");
+                performingTask = false;
                 break;
             case DatabaseTask.PayloadType.JSONFields:
                 PerformTaskWithJSONFields();

@@ -63,6 +63,9 @@ namespace UnityEngine
             stopWhenFaded = stopAtZero;
         }
 
+        public override string ToString() =>
+            name + (enabled ? " playing" : " stopped") + (weight > 0 && weight < 1 ? " at weight " + weight.ToString("0.##") : "");
+
         internal void Stop()
         {
             enabled = false;

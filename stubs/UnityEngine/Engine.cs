@@ -176,9 +176,10 @@ namespace StandIn
             if (target is GameObject g)
             {
                 foreach (Transform child in g.transform.children.ToList()) DestroyNow(child.gameObject);
-                foreach (Component c in g.components.ToList()) DestroyNow(c);
+                foreach (Component c in g.components.Where(c => !(c is Transform)).ToList()) DestroyNow(c);
                 g.transform.parent?.children.Remove(g.transform);
-                g.destroyed = true;
+                g.destroyed = g.transform.destroyed = true;
+                components.Remove(g.transform);
                 objects.Remove(g);
             }
             else if (target is Component c)

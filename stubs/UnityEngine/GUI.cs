@@ -123,6 +123,13 @@ namespace StandIn
                 if (b.isActiveAndEnabled) Engine.Call(b, "OnGUI", null, false);
             Event.current = null;
             Flush();
+            // The UI canvases are drawn as the names of their images that show.
+            foreach (Canvas canvas in Engine.LiveObjects().SelectMany(g => g.GetComponents<Canvas>()).Where(c => c.isActiveAndEnabled))
+            {
+                var images = canvas.gameObject.GetComponentsInChildren<Behaviour>()
+                    .Where(b => (b is UnityEngine.UI.Image || b is UnityEngine.UI.RawImage) && b.enabled).Select(b => b.name).ToList();
+                if (images.Count > 0) lines.Add("[" + canvas.name + ": " + string.Join(", ", images) + "]");
+            }
             lastFieldNames = fieldNames;
             if (click != null) Engine.Output("[gui] nothing labelled '" + click.Value.label + "' (" + click.Value.n + ") to click");
             if (typed != null) Engine.Output("[gui] no text field to type into");
