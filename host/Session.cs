@@ -41,7 +41,7 @@ public class Session
                 case "hold": Engine.Hold(Input.KeyFromName(rest)); Engine.Frame(); break;
                 case "release": Engine.Release(Input.KeyFromName(rest)); Engine.Frame(); break;
                 case "type": Gui.Type(rest); Engine.Frame(); break;
-                case "click": Click(args); Engine.Frame(); break;
+                case "click": Click(args); Engine.Frame(); Engine.Frame(); break;
                 case "enter": Physics(Engine.Trigger("OnTriggerEnter", Find(args[0]), Other(args))); break;
                 case "stay": Physics(Engine.Trigger("OnTriggerStay", Find(args[0]), Other(args))); break;
                 case "exit": Physics(Engine.Trigger("OnTriggerExit", Find(args[0]), Other(args))); break;

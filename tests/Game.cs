@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using System.Text.Json;
 using RemoteScript;
 using StandIn;
@@ -30,7 +31,19 @@ public class Game
     {
         Engine.Output = Log.Add;
         lock (ServerLog) ServerLog.Clear();
+        FreshStatics();
         session = new Session(webView);
+    }
+
+    // The game's static fields as a new run of the program has them.
+    static void FreshStatics()
+    {
+        Arrow.ResetArrowsFired();
+        WolfKill.deadWolfCount = 0;
+        DeerLevelZero.targets.Clear();
+        global::LevelZeroPlayer.restartHandler = null;
+        typeof(WebPlayerMessageScript).GetField("resumeHook", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(GameHUD).GetField("passedScreen", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
     }
 
     public Game Do(params string[] lines)
@@ -63,7 +76,17 @@ public class Game
     public static GameObject Obj(string name) => Engine.Find(name, true);
     public static GameObject Player => Obj("First Person Controller");
 
+    public static GameObject LevelZeroPlayer => Obj("Level 0 First Person Controller");
+
+    // Lines that wait for the bow to be ready, fire and hit the target with the arrow.
+    public static string[] Shoot(string target) => new[] { "wait 5.1", "key LeftControl", "hit \"" + target + "\" \"Arrow(Clone)\"" };
+
+    public static bool Shown(string name) => Obj(name).GetComponent<Renderer>().enabled;
+
     // A new user in the 3D world with the opening text closed.
     public static Game InWorld(bool webView = false) =>
         new Game(webView).Do(Message("NewUser", ("username", "ann")), Message("ShowingGamePlayer"), "key Return");
+
+    // The 3D world at the start of a stage, its text closed.
+    public static Game AtStage(string startMessage) => InWorld().Do(Message(startMessage), "key Return");
 }
