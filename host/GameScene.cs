@@ -232,6 +232,7 @@ public static class GameScene
     static void BuildLevelZero()
     {
         GameObject arena = Trigger("Level Zero Arena", At(1000, 50));
+        Add<Level0ArenaCollider>(arena);
         Obj("Level Zero Start", At(1000, 0), arena);
 
         GameObject lz = Obj("Level 0 First Person Controller", At(1000, 0), tag: "level0player");

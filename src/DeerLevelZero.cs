@@ -21,10 +21,18 @@ public class DeerLevelZero : MonoBehaviour
 	Collider collider;
 
 	public static List<GameObject> targets = new List<GameObject>();
+	LevelZeroPlayer.LevelZeroRestartHandler restart;
 
 	void Awake ()
 	{
 		targets.Add (this.gameObject);
+	}
+
+	// A deer of an unloaded scene is no target and is not restarted
+	void OnDestroy ()
+	{
+		targets.Remove (this.gameObject);
+		LevelZeroPlayer.restartHandler -= restart;
 	}
 
 	// Use this for initialization
@@ -32,9 +40,10 @@ public class DeerLevelZero : MonoBehaviour
 		renderer = GetComponentInChildren<SkinnedMeshRenderer> ();
 		collider = GetComponent<BoxCollider> ();
 		EnableDeer (true);
-		LevelZeroPlayer.restartHandler += () => {
+		restart = () => {
 			EnableDeer (true);
 		};
+		LevelZeroPlayer.restartHandler += restart;
 	}
 	
 	// Update is called once per frame

@@ -18,6 +18,11 @@ public class PitJumpEnter : MonoBehaviour {
 		}
 	}
 
+	// A pit of an unloaded scene is not reset
+	void OnDestroy() {
+		pitList.Remove(this);
+	}
+
 	private void ResetPitCollider() {
 		pitCollider.GetComponent<Collider>().isTrigger = true;
 	}

@@ -40,8 +40,6 @@ public class Game
     {
         Arrow.ResetArrowsFired();
         WolfKill.deadWolfCount = 0;
-        DeerLevelZero.targets.Clear();
-        global::LevelZeroPlayer.restartHandler = null;
         typeof(WebPlayerMessageScript).GetField("resumeHook", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(GameHUD).GetField("passedScreen", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
     }
@@ -76,7 +74,7 @@ public class Game
     public static GameObject Obj(string name) => Engine.Find(name, true);
     public static GameObject Player => Obj("First Person Controller");
 
-    public static GameObject LevelZeroPlayer => Obj("Level 0 First Person Controller");
+    public static GameObject Level0Player => Obj("Level 0 First Person Controller");
 
     // Lines that wait for the bow to be ready, fire and hit the target with the arrow.
     public static string[] Shoot(string target) => new[] { "wait 5.1", "key LeftControl", "hit \"" + target + "\" \"Arrow(Clone)\"" };

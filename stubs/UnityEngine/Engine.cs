@@ -32,8 +32,7 @@ namespace StandIn
         // Forgets every object, scene and timer, as a fresh start of the player.
         public static void Reset()
         {
-            foreach (GameObject g in objects) g.destroyed = true;
-            foreach (Component c in components) c.destroyed = true;
+            foreach (GameObject g in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
             objects = new List<GameObject>();
             components = new List<Component>();
             scenes.Clear();
