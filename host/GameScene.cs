@@ -203,6 +203,7 @@ public static class GameScene
         Add<WeaponHandler>(player, w => { w.sparkleEffect = sparkles; w.yBias = 1; });
         Add<MovePlayer>(player);
         Add<SaveFirstPersonControllerState>(player);
+        Add<LaunchWeaponAtTarget>(player);
 
         GameObject camera = Obj("Main Camera", At(0, -150, 1.6f), player);
         controller.firstPersonCamera = Add<Camera>(camera, c => c.farClipPlane = 300);
@@ -521,7 +522,7 @@ public static class GameScene
         Add<DissolveOnSceneLoad>(barrel);
         Add<DissolveRandomPattern>(barrel);
 
-        Spline demo = Path("Demo Spline", At(-30, 30), At(-20, 40), At(-30, 50), At(-40, 40));
+        Spline demo = Path("Demo Spline", At(-30, 30), At(-20, 40), At(-30, 50), At(-40, 40), At(-30, 30));
         Add<SplineAnimator>(Obj("Spline Rider", At(-30, 30)), s => { s.spline = demo; s.speed = 0.1f; });
         Add<SplineAnimatorClosestPoint>(Obj("Closest Point Follower", At(-30, 30)), s => { s.spline = demo; s.target = player.transform; });
         Add<SplineAnimatorCustomValue>(Obj("Colour Rider", At(-30, 30)), s => { s.spline = demo; s.speed = 0.1f; s.wrapMode = WrapMode.PingPong; });
