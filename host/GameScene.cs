@@ -179,7 +179,7 @@ public static class GameScene
         BuildSigns();
         Add<LakeCollider>(Trigger("Lake", At(100, -15)));
 
-        BuildHerbHunt(hud, sparkles, player);
+        BuildHerbHunt(hud, sparkles);
         BuildStageTwo(sparkles, player);
         BuildStageThree();
         BuildStageFour(hud, sparkles);
@@ -304,7 +304,7 @@ public static class GameScene
         }
     }
 
-    static void BuildHerbHunt(GameHUD hud, Transform sparkles, GameObject player)
+    static void BuildHerbHunt(GameHUD hud, Transform sparkles)
     {
         GameObject tree = Obj("WolfTreeEmpty", At(0, 100, 4), tag: "WolfTreeEmpty", turn: 180);
         Add<WolfScene>(tree);

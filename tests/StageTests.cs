@@ -111,7 +111,11 @@ public class StageTests
     public void AllWolvesDeadScoresTheArrowBonusAndOpensTheHerbPath()
     {
         var game = InWolfScene(2).Do("key Return", "enter \"Wolf Tree Hunting Station\"");
-        Assert.True(Obj("First Person Controller").transform.Find("Bow and Arrow").gameObject.activeSelf);
+        Transform bow = Player.transform.Find("Bow and Arrow");
+        Assert.True(bow.gameObject.activeSelf);
+        game.Do("hold l", "wait 0.5", "release l", "hold i", "wait 0.5", "release i");
+        Assert.InRange(bow.localRotation.eulerAngles.y, 25, 35);
+        Assert.InRange(bow.localRotation.eulerAngles.x, 325, 335);
 
         game.Do(Shoot("Wolf 1")).Do(Shoot("Wolf 1"));
         Assert.Equal(1, WolfKill.deadWolfCount);

@@ -25,10 +25,12 @@ public class StartAndPagesTests
         Assert.Contains("Executed TestMessage", game.Text);
     }
 
-    [Fact]
-    public void EachBoundCallReachesTheGame()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void EachBoundCallReachesTheGame(bool webView)
     {
-        var game = new Game().Do(
+        var game = new Game(webView).Do(
             Call("GoToExternalURL", "https://example.org/help"),
             Call("LogFromWeb", "hello from the page"),
             Call("SendVersionNumberToWebPage"),
@@ -47,10 +49,12 @@ public class StartAndPagesTests
         Assert.Contains("POST " + Script + " a=1", ServerText);
     }
 
-    [Fact]
-    public void BadPostsAreCaughtAndLogged()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void BadPostsAreCaughtAndLogged(bool webView)
     {
-        var game = new Game().Do("page not json", Call("NoSuchCall"), Call("TestMessage", "an extra argument"), Message("NoSuchMessage"));
+        var game = new Game(webView).Do("page not json", Call("NoSuchCall"), Call("TestMessage", "an extra argument"), Message("NoSuchMessage"));
 
         Assert.Contains("Could not figure out msg in CallbackFromJS: not json", game.Text);
         Assert.Contains("Could not figure out msg in CallbackFromJS: {\"call\":\"NoSuchCall\"", game.Text);
@@ -58,11 +62,13 @@ public class StartAndPagesTests
         Assert.Contains("Unknown or missing messageID in message: {\"messageID\":\"NoSuchMessage\"}", game.Text);
     }
 
-    [Fact]
-    public void FunctionsForANewPageWaitUntilThePageSaysItLoaded()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void FunctionsForANewPageWaitUntilThePageSaysItLoaded(bool webView)
     {
-        var game = InWorld().Do(Message("StartHerbSearch"), "key Return", "hold w", "wait 6", "release w");
-        Assert.Contains("[browser] load localGame://html/oyate-movie.html", game.Text);
+        var game = InWorld(webView).Do(Message("StartHerbSearch"), "key Return", "hold w", "wait 6", "release w");
+        Assert.Contains(game.Log, l => l.StartsWith(webView ? "[webview] load file://" : "[browser] load localGame://") && l.EndsWith("html/oyate-movie.html"));
         Assert.DoesNotContain("PlayWolfMovie(", game.Text);
 
         game.Do(Call("Loaded7GenDocument"));

@@ -39,11 +39,11 @@ namespace ZenFulcrum.EmbeddedBrowser
     {
         readonly Dictionary<string, Action<JSONNode>> callbacks = new Dictionary<string, Action<JSONNode>>();
         public event Action<JSONNode> onLoad;
-        public string Url { get; private set; }
+        string url;
 
         public void LoadURL(string url, bool force)
         {
-            Url = url;
+            this.url = url;
             Engine.Output("[browser] load " + url);
             StartCoroutine(RaiseOnLoad(url));
         }
@@ -51,7 +51,7 @@ namespace ZenFulcrum.EmbeddedBrowser
         IEnumerator RaiseOnLoad(string url)
         {
             yield return null;
-            if (url == Url) onLoad?.Invoke(new JSONNode(url));
+            if (url == this.url) onLoad?.Invoke(new JSONNode(url));
         }
 
         public IPromise<JSONNode> EvalJS(string script, string scriptName = "")

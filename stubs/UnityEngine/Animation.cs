@@ -95,8 +95,6 @@ namespace UnityEngine
         public AnimationState this[string name] => State(name);
         public AnimationClip GetClip(string name) => State(name).clip;
 
-        public bool Play() => clip != null && Play(clip.name);
-
         // Stops the other states of the same layer; a state already playing is not rewound.
         public bool Play(string animation)
         {

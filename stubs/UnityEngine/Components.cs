@@ -94,8 +94,6 @@ namespace UnityEngine
     {
         public Collision(GameObject other) { gameObject = other; }
         public GameObject gameObject { get; }
-        public Transform transform => gameObject.transform;
-        public Collider collider => gameObject.GetComponent<Collider>();
     }
 
     public enum CollisionFlags { None = 0, Below = 4 }
@@ -130,8 +128,6 @@ namespace UnityEngine
             return isGrounded;
         }
     }
-
-    public enum ForceMode { Force }
 
     public class Rigidbody : Component
     {

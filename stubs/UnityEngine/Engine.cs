@@ -59,12 +59,7 @@ namespace StandIn
             finally { loading = false; }
             LoadedScene = index;
             Output("[scene] loaded scene " + index);
-            foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
-                if (!b.awoken && !b.destroyed && b.gameObject.activeInHierarchy)
-                {
-                    b.awoken = true;
-                    Call(b, "Awake", null, false);
-                }
+            Wake(components.OfType<MonoBehaviour>());
         }
 
         internal static void RequestLoad(int index) => pendingLoad = index;
@@ -101,13 +96,16 @@ namespace StandIn
         // next frame.
         internal static void Activated(GameObject g)
         {
-            if (loading) return;
-            foreach (GameObject o in Tree(g, false).ToList())
-                foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>().ToList())
+            if (!loading) Wake(Tree(g, false).SelectMany(o => o.components.OfType<MonoBehaviour>()));
+        }
+
+        static void Wake(IEnumerable<MonoBehaviour> behaviours)
+        {
+            foreach (MonoBehaviour b in behaviours.ToList())
+                if (!b.awoken && !b.destroyed && b.gameObject.activeInHierarchy)
                 {
-                    if (b.awoken || b.destroyed || !o.activeInHierarchy) continue;
                     b.awoken = true;
-                    Call(b, "Awake", null, false);
+                    Call(b, "Awake");
                 }
         }
 
@@ -121,7 +119,7 @@ namespace StandIn
 
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map, bool top)
         {
-            var copy = new GameObject(top ? source.name + "(Clone)" : source.name) { tag = source.tag, layer = source.layer };
+            var copy = new GameObject(top ? source.name + "(Clone)" : source.name) { tag = source.tag };
             copy.SetActiveQuietly(source.activeSelf);
             map[source] = copy;
             components.Remove(copy.transform);
@@ -184,7 +182,7 @@ namespace StandIn
             else if (target is Component c)
             {
                 if (c is Transform) { DestroyNow(c.gameObject); return; }
-                if (c is MonoBehaviour b && b.awoken) Call(b, "OnDestroy", null, false);
+                if (c is MonoBehaviour b && b.awoken) Call(b, "OnDestroy");
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
                 components.Remove(c);
@@ -205,7 +203,7 @@ namespace StandIn
 
         // Calls a message method by name, private ones too, with 0 or 1 argument. An exception in
         // the script is logged and the frame goes on, as in Unity.
-        internal static bool Call(MonoBehaviour b, string name, object arg, bool withArg)
+        internal static bool Call(MonoBehaviour b, string name, object arg = null)
         {
             MethodInfo m = Method(b.GetType(), name);
             if (m == null) return false;
@@ -232,7 +230,7 @@ namespace StandIn
         static void Broadcast(string message)
         {
             foreach (MonoBehaviour b in Running())
-                if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, message, null, false);
+                if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, message);
         }
 
         // One frame of the player loop at the fixed step.
@@ -244,7 +242,7 @@ namespace StandIn
                 if (!b.started && b.awoken && b.isActiveAndEnabled && !b.destroyed)
                 {
                     b.started = true;
-                    Call(b, "Start", null, false);
+                    Call(b, "Start");
                 }
             Broadcast("FixedUpdate");
             foreach (Rigidbody r in components.OfType<Rigidbody>().Where(r => r.gameObject.activeInHierarchy).ToList()) r.Step(Step);
@@ -253,7 +251,7 @@ namespace StandIn
             foreach (Animation a in components.OfType<Animation>().Where(a => a.gameObject.activeInHierarchy).ToList()) a.Tick(Step);
             foreach (Animator a in components.OfType<Animator>().Where(a => a.isActiveAndEnabled).ToList())
                 foreach (MonoBehaviour b in a.gameObject.components.OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled).ToList())
-                    Call(b, "OnAnimatorMove", null, false);
+                    Call(b, "OnAnimatorMove");
             Broadcast("LateUpdate");
             Gui.Pass(Running().Where(b => b.started));
             foreach (var d in destroyQueue.Where(d => d.time <= Time.time).ToList())
@@ -319,7 +317,7 @@ namespace StandIn
         static void Deliver(GameObject g, string message, object arg)
         {
             foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled).ToList())
-                Call(b, message, arg, true);
+                Call(b, message, arg);
         }
 
         class Routine
@@ -385,7 +383,7 @@ namespace StandIn
             foreach (var i in invokes.Where(i => i.time <= Time.time).ToList())
             {
                 invokes.Remove(i);
-                if (!i.owner.destroyed && !Call(i.owner, i.method, null, false))
+                if (!i.owner.destroyed && !Call(i.owner, i.method))
                     Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
             }
         }

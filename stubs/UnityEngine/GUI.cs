@@ -120,7 +120,7 @@ namespace StandIn
             fieldIndex = 0;
             Event.current = Event.FromFrame();
             foreach (MonoBehaviour b in behaviours)
-                if (b.isActiveAndEnabled) Engine.Call(b, "OnGUI", null, false);
+                if (b.isActiveAndEnabled) Engine.Call(b, "OnGUI");
             Event.current = null;
             Flush();
             // The UI canvases are drawn as the names of their images that show.

@@ -9,8 +9,6 @@ using StandIn;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public class Object
     {
         string objectName = "";
@@ -84,7 +82,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
-        public int layer;
 
         public string tag { get => objectTag; set => objectTag = value; }
         public bool CompareTag(string t) => objectTag == t;
@@ -132,13 +129,12 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             Engine.Tree(this, includeInactive).SelectMany(g => g.components).OfType<T>().ToArray();
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
             bool received = false;
             foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
-                received |= Engine.Call(b, methodName, value, true);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                received |= Engine.Call(b, methodName, value);
+            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name) => Engine.Find(name, false);
@@ -194,8 +190,5 @@ namespace UnityEngine
 
     // Assets the scenes refer to: they carry a name and what the game reads back.
     public class Texture : Object { }
-    public class AudioClip : Object
-    {
-        public float length = 1;
-    }
+    public class AudioClip : Object { }
 }
