@@ -151,10 +151,12 @@ namespace StandIn
             return copy;
         }
 
+        // References to objects inside the copied hierarchy point to their copies.
         static void Remap(Component c, Dictionary<Object, Object> map)
         {
+            if (c is Transform) return;
             foreach (FieldInfo f in Fields(c.GetType()))
-                if (f.GetValue(c) is Object o && map.TryGetValue(o, out Object mapped) && !(c is Transform))
+                if (f.GetValue(c) is Object o && map.TryGetValue(o, out Object mapped))
                     f.SetValue(c, mapped);
         }
 
