@@ -48,7 +48,7 @@ public class Session
                 case "hit": Physics(Engine.Collide("OnCollisionEnter", Find(args[0]), Find(args[1]))); break;
                 case "mouse": Engine.Mouse(Find(args[0]), args[1] == "down"); Engine.Frame(); break;
                 case "wait": Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture)); break;
-                case "show": Say("[screen]\n" + string.Join("\n", Gui.Screen.Split('\n').Select(l => "  | " + l))); break;
+                case "show": Gui.Print(); break;
                 case "where": Where(Find(string.Join(" ", args))); break;
                 case "inspect": Inspect(Find(string.Join(" ", args))); break;
                 default: Say("[host] unknown command: " + command); break;

@@ -139,9 +139,13 @@ namespace StandIn
             if (text != Screen)
             {
                 Screen = text;
-                Engine.Output("[screen]" + (text == "" ? " (empty)" : "\n" + string.Join("\n", lines.Select(l => "  | " + l))));
+                Print();
             }
         }
+
+        // Prints the screen as the last pass drew it.
+        public static void Print() =>
+            Engine.Output("[screen]" + (Screen == "" ? " (empty)" : "\n" + string.Join("\n", Screen.Split('\n').Select(l => "  | " + l))));
 
         internal static string Image(Texture image) => "[image " + (image != null ? image.name : "none") + "]";
 

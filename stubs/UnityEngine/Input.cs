@@ -78,7 +78,6 @@ namespace UnityEngine
         }
 
         internal static IEnumerable<KeyCode> KeysDown => down;
-        internal static bool Held(KeyCode k) => held.Contains(k);
 
         public static bool GetKey(KeyCode k) => held.Contains(k);
         public static bool GetKey(string name) => GetKey(KeyFromName(name));
@@ -127,8 +126,8 @@ namespace UnityEngine
             var e = new Event
             {
                 keyCode = Input.KeysDown.Where(k => !modifiers.Contains(k) && k < KeyCode.Mouse0).DefaultIfEmpty(KeyCode.None).First(),
-                shift = Input.Held(KeyCode.LeftShift) || Input.Held(KeyCode.RightShift),
-                control = Input.Held(KeyCode.LeftControl) || Input.Held(KeyCode.RightControl),
+                shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift),
+                control = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl),
             };
             e.character = Character(e.keyCode, e.shift);
             return e;
