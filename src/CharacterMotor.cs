@@ -1,8 +1,8 @@
 /*
  * Moves the character with its CharacterController each frame. A controller script sets
  * inputMoveDirection and inputJump; while canControl is set the character walks along that
- * direction and jumps from the ground, and it always falls under gravity. movement.velocity keeps
- * the velocity of the last frame.
+ * direction, runs while a shift key is held, and jumps from the ground, and it always falls under
+ * gravity. movement.velocity keeps the velocity of the last frame.
  */
 using UnityEngine;
 
@@ -34,7 +34,8 @@ public class CharacterMotor : MonoBehaviour
 	void Update ()
 	{
 		Vector3 velocity = movement.velocity;
-		Vector3 walk = canControl ? inputMoveDirection * movement.maxForwardSpeed : Vector3.zero;
+		bool running = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+		Vector3 walk = canControl ? inputMoveDirection * (running ? movement.maxRunSpeed : movement.maxForwardSpeed) : Vector3.zero;
 		velocity = new Vector3(walk.x, velocity.y, walk.z);
 
 		if (controller.isGrounded)

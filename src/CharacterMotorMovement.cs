@@ -11,6 +11,9 @@ public class CharacterMotorMovement
 	[Tooltip("How fast does the character move?")]
 	public float maxForwardSpeed = 6.0f;
 
+	// The speed the character runs at while a shift key is held
+	public float maxRunSpeed = 10.0f;
+
 	// Downward acceleration while the character is in the air
 	[Tooltip("How fast does the character fall?")]
 	public float gravity = 20.0f;

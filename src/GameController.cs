@@ -81,6 +81,7 @@ public class GameController : MonoBehaviour {
         {
             webCamera.enabled = false;
             webListener.enabled = false;
+            coherentMessages.SetVisibility(false);
         }
 
         //This is a good place to load a different page if we want to
@@ -101,6 +102,7 @@ public class GameController : MonoBehaviour {
         {
             webCamera.enabled = true;
             webListener.enabled = true;
+            coherentMessages.SetVisibility(true);
         }
 
         coherentMessages.WebViewReceivesFocus(true);

@@ -25,6 +25,8 @@ public class SaveFirstPersonControllerState : MonoBehaviour {
 		{
 			gs.GetComponent<JSONGameData>().GameData.AddSaverDelegate(SaveState);
 			gs.GetComponent<JSONGameData>().GameData.AddRestorerDelegate(RestoreState);
+			// The game data outlives a scene load, so a player of the new scene takes what it holds.
+			RestoreState(gs.GetComponent<JSONGameData>().GameData);
 		}
 	}
 

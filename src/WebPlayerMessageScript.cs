@@ -404,7 +404,7 @@ public class WebPlayerMessageScript : MonoBehaviour {
 	}
 	
 	private static void UpdateGameStateAndQuit(JSONData message) {
-		GameController.controller.RunWebFunction(updateGameStateAndQuit, gameState.JSONForCurrentState(),"","");
+		GameController.controller.RunWebFunction(updateGameStateAndQuit, gameState.JSONForCurrentState().Replace("\\", "\\\\").Replace("\"", "\\\""),"","");
 	}
 	
 	// STUFF THAT HTML causes 3D WORLD TO DO!!!!

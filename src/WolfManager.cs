@@ -3,11 +3,13 @@
  * each shown wolf is revived and set walking, the kill count is reset and the player is sent to
  * the wolf scene. Otherwise the shown wolves are laid dead and the count is set to their number.
  */
+using System.Collections.Generic;
 using UnityEngine;
 
 public class WolfManager : MonoBehaviour {
     GameObject[] wolves;
-    private bool firstTime = true;
+    // The wolves whose spline has been started.
+    private HashSet<GameObject> startedWolves = new HashSet<GameObject>();
 
     void Start() {
         wolves = GameObject.FindGameObjectsWithTag("wolf");
@@ -30,9 +32,9 @@ public class WolfManager : MonoBehaviour {
 	
 	            SWS.splineMove spline = wolves [i].GetComponent<SWS.splineMove> ();
 	            if (spline != null) {
-	                // The spline is started only on the first call; later calls resume it from
-	                // where KillWolf paused it.
-	                if (firstTime) {
+	                // The spline is started the first time its wolf is shown; later calls resume it
+	                // from where KillWolf paused it.
+	                if (startedWolves.Add(wolves [i])) {
 	                    spline.StartMove ();
 	                } else {
 	                    spline.Resume ();
@@ -58,8 +60,6 @@ public class WolfManager : MonoBehaviour {
         } else {
         	WolfKill.deadWolfCount = numWolvesToShow;
         }
-
-        firstTime = false;
     }
     
     public void KillALlWolves() {

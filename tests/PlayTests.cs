@@ -19,6 +19,10 @@ public class PlayTests
         Assert.InRange(Player.transform.eulerAngles.y, 89, 93);
         Assert.InRange(At.x, 5.8f, 6.2f);
 
+        float walked = At.x;
+        game.Do("hold LeftShift", "hold UpArrow", "wait 1", "release UpArrow", "release LeftShift");
+        Assert.InRange(At.x - walked, 9.8f, 10.4f);
+
         game.Do("key space", "wait 0.3");
         Assert.True(At.y > 2);
         game.Do("wait 2");

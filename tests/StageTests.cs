@@ -32,7 +32,8 @@ public class StageTests
         Arrow arrow = Level0Player.GetComponentInChildren<Arrow>();
         Assert.Equal("Deer 2", arrow.target.name);
 
-        game.Do(Shoot("Deer 2"));
+        // Level zero's text says to shoot with the X key.
+        game.Do("wait 5.1", "key x", "hit \"Deer 2\" \"Arrow(Clone)\"");
         Assert.False(Get<Collider>("Deer 2").enabled);
         Assert.False(Obj("Deer 2 Body").GetComponent<Renderer>().enabled);
         Assert.Equal(1, Arrow.ArrowsFired());
@@ -105,6 +106,13 @@ public class StageTests
         Vector3 before = Obj("Wolf 1").transform.position;
         game.Do("wait 1");
         Assert.NotEqual(before, Obj("Wolf 1").transform.position);
+
+        // A wolf hidden in the first wolf scene walks when a later one shows it.
+        game.Do("key Return", Message("StartSecondHerbHunt", ("numberOfWolves", 3)), "key Return", "hold w", "wait 6", "release w",
+            Call("Loaded7GenDocument"), Message("ShowingGamePlayer"));
+        before = Obj("Wolf 3").transform.position;
+        game.Do("wait 1");
+        Assert.NotEqual(before, Obj("Wolf 3").transform.position);
     }
 
     [Fact]
@@ -389,7 +397,7 @@ public class StageTests
         var game = AtStage("StartFifthGameStage").Do("enter \"Rope Cutting Trigger\"", "key b", "click Use This 1", "key LeftControl", "wait 1");
         Assert.Contains("That didn't work! Try using a tomahawk!", game.Screen);
 
-        game.Do("key Return", "key b", "click Use This 2", "key LeftControl", "wait 1");
+        game.Do("key Return", "key b", "click Use This 2", "key x", "wait 1");
         Assert.True(Shown("Tomahawk Warrior"));
         game.Do("wait 3");
         Assert.True(Get<DissolveRope>("rope_low_poly_truncated").GateIsOpen);

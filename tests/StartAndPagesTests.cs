@@ -67,8 +67,12 @@ public class StartAndPagesTests
     [InlineData(true)]
     public void FunctionsForANewPageWaitUntilThePageSaysItLoaded(bool webView)
     {
-        var game = InWorld(webView).Do(Message("StartHerbSearch"), "key Return", "hold w", "wait 6", "release w");
+        // The web view is hidden in the 3D world and shown again with the next page.
+        var game = InWorld(webView);
+        if (webView) Assert.EndsWith("visible=False", game.Do("inspect WebViewObject").Log.Last());
+        game.Do(Message("StartHerbSearch"), "key Return", "hold w", "wait 6", "release w");
         Assert.Contains(game.Log, l => l.StartsWith(webView ? "[webview] load file://" : "[browser] load localGame://") && l.EndsWith("html/oyate-movie.html"));
+        if (webView) Assert.EndsWith("visible=True", game.Do("inspect WebViewObject").Log.Last());
         Assert.DoesNotContain("PlayWolfMovie(", game.Text);
 
         game.Do(Call("Loaded7GenDocument"));
@@ -202,8 +206,10 @@ public class StartAndPagesTests
     public void QuittingHandsTheStateToThePage()
     {
         var game = InWorld().Do(Message("UpdateGameStateAndQuit"), Call("Loaded7GenDocument"));
-        Assert.Contains("UpdateGameStateAndQuit(\"{", game.Text);
-        Assert.Contains("\"userID\":\"ann\"", game.Text);
+        // The page gets the state JSON as the text of a JavaScript string literal.
+        string literal = System.Text.RegularExpressions.Regex.Match(game.Text, @"UpdateGameStateAndQuit\(""((?:[^""\\]|\\.)*)"", """", """", """"\);").Groups[1].Value;
+        var state = JsonDocument.Parse(System.Text.RegularExpressions.Regex.Unescape(literal)).RootElement;
+        Assert.Equal("ann", state.GetProperty("userID").GetString());
     }
 
     [Fact]
@@ -252,6 +258,7 @@ public class StartAndPagesTests
 
         Assert.Equal(1, StandIn.Engine.LoadedScene);
         Assert.Null(Obj("Intro Menu"));
+        Assert.Equal(new Vector3(0, 0, -150), Player.transform.position);
         Assert.Same(data, Get<JSONGameData>("Game Data"));
         Assert.Same(messages, GameController.controller.coherentMessages);
         game.Do(Call("TestMessage"));
@@ -279,6 +286,7 @@ public class StartAndPagesTests
         Assert.Equal(1, StandIn.Engine.LoadedScene);
         JSONData data = Get<JSONGameData>("Game Data").GameData;
         Assert.Equal(-120, data["FirstPersonController"]["position"]["z"].GetInt());
+        Assert.Equal(new Vector3(3, 0, -120), Player.transform.position);
 
         // The new player's saver and restorer work on that same data.
         data.Restore("{\"FirstPersonController\":{\"position\":{\"x\":4,\"y\":0,\"z\":-110}}}");

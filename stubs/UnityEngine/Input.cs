@@ -100,7 +100,7 @@ namespace UnityEngine
                 case "Vertical": return Axis(new[] { KeyCode.S, KeyCode.DownArrow }, new[] { KeyCode.W, KeyCode.UpArrow });
                 case "Aim Horizontal": return Axis(new[] { KeyCode.J }, new[] { KeyCode.L });
                 case "Aim Vertical": return Axis(new[] { KeyCode.K }, new[] { KeyCode.I });
-                case "Fire1": return Axis(new KeyCode[0], new[] { KeyCode.LeftControl, KeyCode.RightControl, KeyCode.Mouse0 });
+                case "Fire1": return Axis(new KeyCode[0], new[] { KeyCode.LeftControl, KeyCode.RightControl, KeyCode.X, KeyCode.Mouse0 });
                 case "Jump": return Axis(new KeyCode[0], new[] { KeyCode.Space });
                 default: throw new ArgumentException("Input Axis " + axisName + " is not setup.");
             }
