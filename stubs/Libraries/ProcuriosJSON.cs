@@ -4,7 +4,7 @@
 using System;
 using System.Collections;
 using System.Globalization;
-using System.Text;
+using System.Linq;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 
@@ -47,48 +47,20 @@ namespace Procurios.Public
 
         static readonly JsonSerializerOptions plain = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
-        public static string JsonEncode(object json)
-        {
-            var sb = new StringBuilder();
-            Encode(json, sb);
-            return sb.ToString();
-        }
-
-        static void Encode(object value, StringBuilder sb)
+        public static string JsonEncode(object value)
         {
             switch (value)
             {
-                case null: sb.Append("null"); break;
-                case string s: sb.Append(JsonSerializer.Serialize(s, plain)); break;
-                case bool b: sb.Append(b ? "true" : "false"); break;
+                case null: return "null";
+                case string s: return JsonSerializer.Serialize(s, plain);
+                case bool b: return b ? "true" : "false";
                 case IDictionary table:
-                    sb.Append('{');
-                    bool first = true;
-                    foreach (DictionaryEntry entry in table)
-                    {
-                        if (!first) sb.Append(',');
-                        first = false;
-                        Encode(entry.Key.ToString(), sb);
-                        sb.Append(':');
-                        Encode(entry.Value, sb);
-                    }
-                    sb.Append('}');
-                    break;
+                    return "{" + string.Join(",", table.Cast<DictionaryEntry>().Select(e => JsonEncode(e.Key.ToString()) + ":" + JsonEncode(e.Value))) + "}";
                 case IEnumerable list:
-                    sb.Append('[');
-                    bool firstItem = true;
-                    foreach (object item in list)
-                    {
-                        if (!firstItem) sb.Append(',');
-                        firstItem = false;
-                        Encode(item, sb);
-                    }
-                    sb.Append(']');
-                    break;
+                    return "[" + string.Join(",", list.Cast<object>().Select(JsonEncode)) + "]";
                 case IConvertible number when !(value is char) && !(value is Enum):
-                    sb.Append(Convert.ToString(number, CultureInfo.InvariantCulture));
-                    break;
-                default: Encode(value.ToString(), sb); break;
+                    return Convert.ToString(number, CultureInfo.InvariantCulture);
+                default: return JsonEncode(value.ToString());
             }
         }
     }
