@@ -142,10 +142,12 @@ public class DatabaseAccess : MonoBehaviour {
 
 		if (www.error == null) {
 			Debug.Log ("Ran remote script: " + task.RemoteScriptURL + " with result: " + www.downloadHandler.text);
+			www.Dispose ();
 			retries = 0;
 		} else {
 			Debug.Log ("Ran remote script: " + task.RemoteScriptURL + " with error: " + www.error);
-			if (retries <= MaxRetries) {
+			www.Dispose ();
+			if (retries < MaxRetries) {
 				yield return new WaitForSeconds (RetryWaitInterval);
 				retry = true;
 				yield break;

@@ -359,7 +359,8 @@ public class GameState : MonoBehaviour
             }
         }
 
-        timeElapsedInPreviousSession = timeElapsed;
+        // A restored total already holds the time played up to now; only the time from here on is added.
+        timeElapsedInPreviousSession = JSONstate == null ? timeElapsed : timeElapsed - Time.realtimeSinceStartup;
     }
     
     public void RestoreSavedPosition()

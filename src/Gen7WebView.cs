@@ -167,7 +167,7 @@ public class Gen7WebView : MonoBehaviour {
           earlyUnityTriggerEvent[0] = ""{0}"";
           earlyUnityTriggerEvent[1] = ""{1}"";
       }}
-           ", evt, function);
+           ", JSString(evt), JSString(function));
 
         if (useZFBrowser == true) {
             zfBrowser.EvalJS(js, "scripted command")
@@ -190,7 +190,7 @@ public class Gen7WebView : MonoBehaviour {
        else {{
           console.log(""engine was undefined when trying to trigger event: "" + ""{0}"");
       }}
-           ", evt, function, arg1);
+           ", JSString(evt), JSString(function), JSString(arg1));
 
 
         if (useZFBrowser == true) {
@@ -221,7 +221,7 @@ public class Gen7WebView : MonoBehaviour {
           earlyUnityTriggerEvent[3] = ""{3}"";
           earlyUnityTriggerEvent[4] = ""{4}"";
       }}
-            ", evt, function, arg1, arg2, arg3);
+            ", JSString(evt), JSString(function), JSString(arg1), JSString(arg2), JSString(arg3));
 
 
         if (useZFBrowser == true) {
@@ -243,7 +243,7 @@ public class Gen7WebView : MonoBehaviour {
         var js = string.Format(@"
 console.log(""Unity is calling window function {0}"");
 console.log(""In window, {0} has type "" + typeof({0}));
-{0}(""{1}"", ""{2}"", ""{3}"", ""{4}"");", function, arg1, arg2, arg3, arg4);
+{0}(""{1}"", ""{2}"", ""{3}"", ""{4}"");", function, JSString(arg1), JSString(arg2), JSString(arg3), JSString(arg4));
 
         if (useZFBrowser == true) {
             zfBrowser.EvalJS(js, "scripted command")
@@ -262,7 +262,7 @@ console.log(""In window, {0} has type "" + typeof({0}));
     }
 
     public void LogMessageInHTMLWindow(string msg) {
-        var js = string.Format(@"console.log(""Message from  Unity: {0}"");", msg);
+        var js = string.Format(@"console.log(""Message from  Unity: {0}"");", JSString(msg));
 
         if (useZFBrowser == true) {
             zfBrowser.EvalJS(js, "scripted command")
@@ -280,6 +280,11 @@ console.log(""In window, {0} has type "" + typeof({0}));
         }
     }
 
+
+    // The text as it stands inside a double-quoted JavaScript string.
+    static string JSString(string text) {
+        return text.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r");
+    }
 
     public void SetFocus() {
     }

@@ -69,8 +69,7 @@ public class JSONData {
     }
 
     public void Restore(string JSONString) {
-        RestoreDictionaryFromJSON(JSONString);
-        if (RestoreState != null) {
+        if (RestoreDictionaryFromJSON(JSONString) && RestoreState != null) {
             RestoreState(this);
         }
     }

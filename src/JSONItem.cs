@@ -59,6 +59,9 @@ public class JSONItem {
                 resultContainer = new ArrayList();
                 containerAsHashtable[lastKeyAsString] = resultContainer;
             }
+            if (index == -1) {
+                index = resultContainer.Count;
+            }
             return new JSONItem(resultContainer, index);
         }
         else if (container is ArrayList && lastKey is int) {
@@ -155,7 +158,7 @@ public class JSONItem {
     public double GetDouble() {
         object obj = GetObject();
         if (obj is ValueType) {
-            return (float)Convert.ToDouble(obj);
+            return Convert.ToDouble(obj);
         }
         else
             return 0d;

@@ -404,7 +404,7 @@ public class WebPlayerMessageScript : MonoBehaviour {
 	}
 	
 	private static void UpdateGameStateAndQuit(JSONData message) {
-		GameController.controller.RunWebFunction(updateGameStateAndQuit, gameState.JSONForCurrentState().Replace("\\", "\\\\").Replace("\"", "\\\""),"","");
+		GameController.controller.RunWebFunction(updateGameStateAndQuit, gameState.JSONForCurrentState(),"","");
 	}
 	
 	// STUFF THAT HTML causes 3D WORLD TO DO!!!!

@@ -112,12 +112,12 @@ public class StartAndPagesTests
             game.Do("wait 0.2");
             Assert.Equal(2, Posts);
             game.Do("wait 12");
-            Assert.Equal(5, Posts);
+            Assert.Equal(4, Posts);
             Assert.Contains("Reached maximum number of retries without success", game.Text);
 
             Server.FailWith = 0;
             game.Do(Message("SetHTMLCheckpoint", ("url", "numberline.html")));
-            Assert.Equal(6, Posts);
+            Assert.Equal(5, Posts);
             Assert.Contains("\"HTML_Checkpoint\":\"numberline.html\"", Server.StateOf("bob"));
         }
         finally
@@ -200,6 +200,15 @@ public class StartAndPagesTests
         Assert.Equal(new[] { "Horse" }, State.easterEggs);
         Assert.Equal(new Vector3(30, 0, 0), State.savedPosition);
         Assert.Equal("pits.html", State.htmlCheckpoint);
+    }
+
+    [Fact]
+    public void AListInTheGameDataGrowsAtItsEnd()
+    {
+        var data = new JSONData("{\"easterEggs\":[\"Horse\"]}");
+        data["easterEggs"].AppendToList().Set("Winter");
+        Assert.Equal("Horse", data["easterEggs"][0].GetString());
+        Assert.Equal("Winter", data["easterEggs"][1].GetString());
     }
 
     [Fact]

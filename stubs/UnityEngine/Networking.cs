@@ -36,7 +36,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -56,6 +56,9 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest() =>
             new UnityWebRequestAsyncOperation { task = Send() };
+
+        // Nothing is held once the answer is read: the response is released in Send.
+        public void Dispose() { }
 
         async Task Send()
         {
