@@ -19,7 +19,7 @@ public class Ambiance_Fire : MonoBehaviour
   {
     float total = 0;
  
-    for(int i = 20; i < smoothing.Length; i++)
+    for(int i = 1; i < smoothing.Length; i++)
     {
       smoothing[i-1] = smoothing[i];
       total += smoothing[i-1];
@@ -28,8 +28,6 @@ public class Ambiance_Fire : MonoBehaviour
     smoothing[smoothing.Length - 1] = Random.value;
     total += smoothing[smoothing.Length - 1];
 
-    // Sums only the 21 most recent values but divides by 40, so intensity stays between 0 and
-    // 0.525.
     GetComponent<Light>().intensity = total /smoothing.Length;
   }
 }

@@ -117,7 +117,7 @@ public class ConstrainToPath : MonoBehaviour
         rotation.eulerAngles = new Vector3(0, rotationY, 0);
 
         // Correct Y coordinate of position to be at terrain height with small offset so player can touch ground
-        terrainHeight = Terrain.activeTerrain.SampleHeight(position);
+        terrainHeight = Terrain.activeTerrain.SampleHeight(position) + Terrain.activeTerrain.transform.position.y;
         position = new Vector3(position.x, terrainHeight + 2.0f, position.z);
 
         transform.position = position;

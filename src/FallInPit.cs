@@ -18,6 +18,7 @@ public class FallInPit : MonoBehaviour {
 
     void OnTriggerEnter(Collider other)
     {
+        if (!other.CompareTag("Player")) return;
         hud.PutFullScreenText(pitText, delegate()
         {
             player.transform.position = beginPitsMarker.transform.position;

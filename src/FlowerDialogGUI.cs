@@ -35,7 +35,7 @@ public class FlowerDialogGUI : MonoBehaviour {
                 break;
 
             case FlowerDialogState.wrongChoice:
-                gameHUD.SetPromptText("Welcome. Click on the flower bunch you are looking for.");
+                gameHUD.SetPromptText("Incorrect Please try again.");
                 break;
 
             case FlowerDialogState.getFlowerCount:

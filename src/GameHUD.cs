@@ -71,7 +71,7 @@ public class GameHUD : MonoBehaviour
     void Update ()
     {
         if ((Input.GetKeyDown (KeyCode.Return) || Input.GetKeyDown (KeyCode.KeypadEnter))) {
-            if (player.activeSelf) {
+            if (player != null && player.activeSelf) {
                 charMotor.MotorControlEnable (true);
             }
             if (showFullScreenMessage && fullTextCallback != null) {
@@ -96,7 +96,8 @@ public class GameHUD : MonoBehaviour
             return;
         // Help
         Event theEvent = Event.current;
-        if (theEvent != null && (theEvent.keyCode == KeyCode.Question || theEvent.keyCode == KeyCode.Slash || theEvent.character == '?')) {
+        // Help waits while a full-screen message with a callback is up, so that message is read first.
+        if (theEvent != null && !(showFullScreenMessage && fullTextCallback != null) && (theEvent.keyCode == KeyCode.Question || theEvent.keyCode == KeyCode.Slash || theEvent.character == '?')) {
             showHelp = true;
         } else if (Input.GetKeyDown ("b")) {
             showInventory = true;
@@ -160,7 +161,7 @@ public class GameHUD : MonoBehaviour
         GUILayout.Box (fullScreenText);
         if (GUILayout.Button ("OK")) {
             showFullScreenMessage = false;
-            if (player.activeSelf) {
+            if (player != null && player.activeSelf) {
                 charMotor.MotorControlEnable (true);
             }
             if (fullTextCallback != null) {
@@ -370,7 +371,7 @@ public class GameHUD : MonoBehaviour
         fullScreenText = theText;
         showFullScreenMessage = true;
         fullTextCallback = callback;
-        if (player.activeSelf) {
+        if (player != null && player.activeSelf) {
             charMotor.MotorControlEnable (false);
         }
     }

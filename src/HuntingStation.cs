@@ -35,6 +35,9 @@ public class HuntingStation : MonoBehaviour {
 
         GameObject bowAndArrows = playerGameObject.gameObject.GetComponent<WeaponHandler>().bowAndArrow;
 
+        if (bowAndArrows == null) {
+            return;
+        }
         bowAndArrows.gameObject.SetActive(false);
     }
 

@@ -16,6 +16,7 @@ public class LevelZeroExitCollider : MonoBehaviour
 		if (!other.CompareTag(playerTag)) return;
 		
 		if (isRightAnswer) {
+			firstTime = false;
 			GoToNextLevel();
 		}
 		else {
@@ -48,6 +49,7 @@ public class LevelZeroExitCollider : MonoBehaviour
 	
 	void ProceedToNextLevel()
 	{
+		firstTime = true;
 		StartScript.DoDisableLevelZeroPlayer();
 	
 		GameHUD.HidePassedScreen();	

@@ -97,7 +97,7 @@ public class RootMotionCharacterControlWOLFCustom: MonoBehaviour {
 
 		if (Input.GetKeyDown(KeyCode.W) || animControl == 1)
 		{
-			if (GetComponent<Animation>()["walk"].weight == 0 || GetComponent<Animation>()["run"].weight == 0)
+			if (GetComponent<Animation>()["walk"].weight == 0 || GetComponent<Animation>()["trot"].weight == 0)
 			{
 				GetComponent<Animation>()["walk"].normalizedTime = 0.0f;
 				GetComponent<Animation>()["trot"].normalizedTime = 0.0f;

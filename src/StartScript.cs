@@ -68,7 +68,7 @@ public class StartScript : MonoBehaviour
 	
 	void OnTriggerStay (Collider other)
 	{
-		if (starting && GameState.TheState().currentGameStage == GameState.GameStage.One)
+		if (starting && other.CompareTag ("Player") && GameState.TheState().currentGameStage == GameState.GameStage.One)
 		{
 			print ("StartHere saw collision");
 			// Cleared first so the path is set only once, on the first physics step with the

@@ -55,14 +55,14 @@ public class ThrowKnifeAtWolf : MonoBehaviour
 		{
 			// Covers the remaining distance in the remaining time. With duration 0.5, 0.2 seconds
 			// elapsed and a 0.02-second frame, progress is 0.02 / 0.3, about 0.067 of the gap.
-			float progress = Time.deltaTime / (duration - timeElapsed);
+			float progress = timeElapsed < duration ? Time.deltaTime / (duration - timeElapsed) : 1f;
 			Vector3 destination = destinationKnife.position;
 			Quaternion destRot = destinationKnife.rotation;
 			transform.position = Vector3.Lerp (transform.position, destination, progress);
 			timeElapsed += Time.deltaTime;
 			if (yBias > 0)
 			{
-				float t = timeElapsed / duration;
+				float t = Mathf.Min (timeElapsed / duration, 1f);
 				// t * (1 - t) is 0 at both ends and peaks at 0.25 halfway, so a yBias of 2 adds up
 				// to 0.5 meters on a frame near the middle of the flight.
 				transform.position = transform.position + (yBias * t * (1 - t) * biasVector);	// sideways offset is proportional to t * (1 - t)
@@ -76,6 +76,7 @@ public class ThrowKnifeAtWolf : MonoBehaviour
 			{
 				if (sparkles != null)
 				{
+					sparkles.parent = null;	// left behind, so destroying the knife does not take them along
 					Destroy (sparkles.gameObject, 3.0f);	// 3 seconds seems reasonable for sparkles to go away
 					sparkles = null;
 				}

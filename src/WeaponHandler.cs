@@ -83,18 +83,19 @@ public class WeaponHandler : MonoBehaviour {
 			sparkles.parent = sourceWeapon.transform;
 		}
 		if (animationIsPlaying) {
-			float lerp = (Time.deltaTime / (duration - timeElapsed));
+			float lerp = timeElapsed < duration ? (Time.deltaTime / (duration - timeElapsed)) : 1f;
 			Vector3 destinationWeaponPosition = destinationWeapon.position;
 			Quaternion destinationWeaponRotation = destinationWeapon.rotation;
 			sourceWeapon.transform.position = Vector3.Lerp (sourceWeapon.transform.position, destinationWeaponPosition, lerp);
 			timeElapsed += Time.deltaTime;
 			if (yBias > 0) {
-				float offsetTime = timeElapsed / duration;
+				float offsetTime = Mathf.Min (timeElapsed / duration, 1f);
 				sourceWeapon.transform.position = sourceWeapon.transform.position + yBias * offsetTime * (1f - offsetTime) * biasVector;
 			}
-			sourceWeapon.transform.rotation = Quaternion.Slerp (transform.rotation, destinationWeaponRotation, lerp);
+			sourceWeapon.transform.rotation = Quaternion.Slerp (sourceWeapon.transform.rotation, destinationWeaponRotation, lerp);
 			if (Vector3.Distance (destinationWeaponPosition, sourceWeapon.transform.position) < 0.1f) {
 				if (sparkles != null) {
+					sparkles.parent = null;
 					Destroy (sparkles.gameObject, 3);
 					sparkles = null;
 				}

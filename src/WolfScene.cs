@@ -30,12 +30,13 @@ public class WolfScene : MonoBehaviour {
 		// points on top of 100. For example, 7 × 5 = 35 arrows with 20 fired gives a bonus of 5 ×
 		// 15 = 75, so 175 in all.
 		int totalArrows = gameState.currentNumberOfWolves * gameState.currentNumberOfArrowsPerWolf;
-		// When the arrows fired reach or pass the allowance, the score is left unchanged.
+		// When the arrows fired reach or pass the allowance, only the 100 points are given.
 		if (arrowsFired < totalArrows) {
 			int bonusScore = 5 * (totalArrows - arrowsFired);
 			gameState.score += 100 + bonusScore;
 			hud.PutFullScreenText(string.Format(killedPackWithExtraArrowsText, bonusScore, arrowsFired),  MovePlayerToHerbPath);
 		} else {
+			gameState.score += 100;
 			hud.PutFullScreenText(killedPackText, MovePlayerToHerbPath);
 		}
 	}

@@ -31,9 +31,11 @@ public class ZoomPeriod : MonoBehaviour {
 
     public void ZoomTo(float fieldOfView, float period)
     {
-        // A second call before the period ends saves the already zoomed value as the one to
-        // restore and restarts the timer.
-        initialFieldOfView = camera.fieldOfView; 
+        // A second call before the period ends keeps the value saved first and restarts the timer.
+        if (!counting)
+        {
+            initialFieldOfView = camera.fieldOfView;
+        }
         camera.fieldOfView = fieldOfView;
         counting = true;
         timeLeft = period;

@@ -149,10 +149,15 @@ public class SceneBehaviourTests
         InWorld().Do(Message("StartHerbSearch", ("numberOfWolves", wolves)), "key Return", "hold w", "wait 6", "release w",
             Call("Loaded7GenDocument"), Message("ShowingGamePlayer"));
 
-    [Fact]
-    public void TheThrownKnifeKillsTheWolfAndTheKnifeWarriorCutsTheRope()
+    [Theory]
+    [InlineData(0.5f, 1f)]
+    [InlineData(0.51f, 6f)]
+    public void TheThrownKnifeKillsTheWolfAndTheKnifeWarriorCutsTheRope(float duration, float arc)
     {
-        var game = AtStage("StartSecondGameStage").Do("key b", "click Use This", "key LeftControl", "wait 1");
+        var game = AtStage("StartSecondGameStage");
+        var thrown = Get<ThrowKnifeAtWolf>("Thrown Knife");
+        (thrown.duration, thrown.yBias) = (duration, arc);
+        game.Do("key b", "click Use This", "key LeftControl", "wait 1");
         Assert.Equal(GameState.PitJumpingStage.PastWolf, State.pitJumpingStage);
         Assert.Null(Obj("Thrown Knife"));
         Assert.False(Get<WeaponHandler>("First Person Controller").IsArmedWithItem("knife"));

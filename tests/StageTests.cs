@@ -91,8 +91,8 @@ public class StageTests
         Assert.False(Level0Player.activeSelf);
     }
 
-    static Game InWolfScene(int wolves) =>
-        InWorld().Do(Message("StartHerbSearch", ("numberOfWolves", wolves), ("numberOfArrowsPerWolf", 3)), "key Return", "hold w", "wait 6", "release w",
+    static Game InWolfScene(int wolves, int arrowsPerWolf = 3) =>
+        InWorld().Do(Message("StartHerbSearch", ("numberOfWolves", wolves), ("numberOfArrowsPerWolf", arrowsPerWolf)), "key Return", "hold w", "wait 6", "release w",
             Call("Loaded7GenDocument"), Message("ShowingGamePlayer"));
 
     [Fact]
@@ -135,6 +135,14 @@ public class StageTests
         Assert.Equal(new Vector3(0, 0, 105), At);
         Assert.Equal(GameState.HerbHuntStage.GoingToHerbPatch, State.herbHuntStage);
         Assert.Contains("ConstrainToPath: Set path to Wolves To Flowers Path", game.Text);
+    }
+
+    [Fact]
+    public void WolvesKilledWithNoArrowToSpareStillScore100()
+    {
+        var game = InWolfScene(1, 1).Do("key Return", "enter \"Wolf Tree Hunting Station\"").Do(Shoot("Wolf 1")).Do("wait 3");
+        Assert.Contains("You have received 100 points.\n", game.Screen);
+        Assert.Equal(200, State.score);
     }
 
     [Fact]
@@ -204,10 +212,15 @@ public class StageTests
         Assert.Equal(1, State.tasks.Single(t => t.task == "herb-picking-scenario-1").tries);
     }
 
-    [Fact]
-    public void TheWolfAttackIsWonWithTheKnife()
+    // A throw whose last frame passes its duration, with a wide arc, still lands.
+    [Theory]
+    [InlineData(0.5f, 1f)]
+    [InlineData(0.51f, 6f)]
+    public void TheWolfAttackIsWonWithTheKnife(float duration, float arc)
     {
         var game = AtStage("StartSecondGameStage").Do("enter wolf-attack-collider");
+        var hand = Get<WeaponHandler>("First Person Controller");
+        (hand.duration, hand.yBias) = (duration, arc);
         Assert.Contains("You hear a rabid wolf approaching.", game.Screen);
         game.Do("key Return", "key Return");
         Assert.Equal(new Vector3(90, 0, 0), At);
@@ -219,6 +232,7 @@ public class StageTests
         Assert.Equal("death playing", Get<Animation>("Attack Wolf")["death"].ToString());
         Assert.True(Get<CharacterMotor>("First Person Controller").enabled);
         Assert.True(Get<Collider>("WolfParalyzeBox").isTrigger);
+        Assert.Null(hand.killWeapon);
         game.Do("wait 2");
         Assert.Contains("You killed the rabid wolf!", game.Screen);
     }
@@ -309,6 +323,7 @@ public class StageTests
         game.Do("key Return");
         Assert.Equal(new Vector3(-100, 0, 20), At);
         Assert.Equal(120, Get<Camera>("Main Camera").fieldOfView);
+        game.Do("enter \"Eagle Trigger Collider\"", "key Return");
         Assert.True(Shown("Eagle_Flap"));
         game.Do("wait 9");
         Assert.Contains("Eagle script: position offset changed to (0.00, 0.50, 0.00)", game.Text);
