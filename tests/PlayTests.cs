@@ -1,5 +1,4 @@
-// Jobs 10, 11, 19, 20 and 22: walking, the start path and its constraints, the HUD, lives and the
-// background sound.
+// Walking, the start path and its constraints, the HUD, lives and the background sound.
 using System.Linq;
 using UnityEngine;
 using Xunit;

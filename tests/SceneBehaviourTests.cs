@@ -1,4 +1,4 @@
-// Jobs 21 and 23: the easter eggs and the other behaviours in the scene.
+// The easter eggs and the other behaviours in the scene.
 using System.Linq;
 using UnityEngine;
 using Xunit;

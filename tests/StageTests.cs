@@ -1,4 +1,4 @@
-// Jobs 12 to 18: level zero, the herb hunts with the wolves and the flowers, and stages 2 to 5.
+// Level zero, the herb hunts with the wolves and the flowers, and stages 2 to 5.
 using System.Linq;
 using UnityEngine;
 using Xunit;

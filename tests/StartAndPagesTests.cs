@@ -1,4 +1,4 @@
-// Jobs 1 to 9: the start, the page bridge, the game state and its posts, and the intro menu.
+// The start, the page bridge, the game state and its posts, and the intro menu.
 using System.Linq;
 using System.Text.Json;
 using UnityEngine;
