@@ -71,10 +71,10 @@ public class AnimateBerryMotion : MonoBehaviour
 	{
         berryIndex = argBerryIndex;
 		basket = argBasket;
-		PickBerries tmp = basket.GetComponent<PickBerries>();
-		duration = tmp.duration;
-		yBias = tmp.yBias;
-		sparkleEffect = tmp.sparkleEffect;
+		PickBerries pickBerries = basket.GetComponent<PickBerries>();
+		duration = pickBerries.duration;
+		yBias = pickBerries.yBias;
+		sparkleEffect = pickBerries.sparkleEffect;
 		// Update relies on this child being set, since only a non-null slot starts the animation.
 		destinationBerry = basket.GetChild (berryIndex);
 		if (destinationBerry != null)

@@ -70,10 +70,10 @@ public class AnimateFlowerMotion : MonoBehaviour
 	{
         flowerIndex = argFlowerIndex;
 		basket = argBasket;
-		PickFlowers tmp = basket.GetComponent<PickFlowers>();
-		duration = tmp.duration;
-		yBias = tmp.yBias;
-		sparkleEffect = tmp.sparkleEffect;
+		PickFlowers pickFlowers = basket.GetComponent<PickFlowers>();
+		duration = pickFlowers.duration;
+		yBias = pickFlowers.yBias;
+		sparkleEffect = pickFlowers.sparkleEffect;
 		// Animation only starts when this slot exists, and Update depends on it being non-null.
 		destinationFlower = basket.GetChild (flowerIndex);
 		if (destinationFlower != null)

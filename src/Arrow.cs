@@ -54,19 +54,19 @@ public class Arrow : MonoBehaviour
         // if the fire button is pressed, generate an arrow prefab and fire it 
         if (!isFired && Input.GetAxis("Fire1") != 0 && Time.time - lastFireTime > arrowDuration)
         {
-            Transform tmpArrow = Instantiate(transform, transform.position, transform.rotation) as Transform;
-            tmpArrow.GetComponent<Arrow>().isFired = true;
-            tmpArrow.GetComponent<Rigidbody>().isKinematic = false;         // untether arrow from the bow
+            Transform firedArrow = Instantiate(transform, transform.position, transform.rotation) as Transform;
+            firedArrow.GetComponent<Arrow>().isFired = true;
+            firedArrow.GetComponent<Rigidbody>().isKinematic = false;         // untether arrow from the bow
             // Flight runs along -forward, matching the -Vector3.forward used when re-aiming in
             // FixedUpdate.
-            tmpArrow.GetComponent<Rigidbody>().velocity = initialVelocity * -tmpArrow.forward;  // give it a push
-            tmpArrow.GetComponent<Rigidbody>().useGravity = true;
+            firedArrow.GetComponent<Rigidbody>().velocity = initialVelocity * -firedArrow.forward;  // give it a push
+            firedArrow.GetComponent<Rigidbody>().useGravity = true;
             if (showTrail)
             {
-                tmpArrow.GetComponent<TrailRenderer>().enabled = true;    // show a nice trail
+                firedArrow.GetComponent<TrailRenderer>().enabled = true;    // show a nice trail
             }
             // With the default arrowDuration of 5, this removes the clone after 7.5 seconds.
-            Destroy(tmpArrow.gameObject, 1.5f * arrowDuration);            // destroys arrow after a bit of time
+            Destroy(firedArrow.gameObject, 1.5f * arrowDuration);            // destroys arrow after a bit of time
 			
 			// Hide the arrow we have, so that it won't fire again. It'll be shown again when the bow full pull triggers a new arrow.
 			SetArrowVisible(false);

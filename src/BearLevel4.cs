@@ -24,7 +24,7 @@ public class BearLevel4 : MonoBehaviour
 	
 	private float ourTime = 0.0f;
 	private bool awake = false;
-	private bool initialAminamationFinished = false;
+	private bool initialAnimationFinished = false;
 	private bool runningAway = false;
     private bool startedRunningAway = false;
     private bool bearGone = false;
@@ -44,7 +44,7 @@ public class BearLevel4 : MonoBehaviour
 
 	void Update ()
 	{
-	    if ( ! awake || ! initialAminamationFinished || bearGone) {
+	    if ( ! awake || ! initialAnimationFinished || bearGone) {
 	        return;
 	    }
 	
@@ -133,7 +133,7 @@ public class BearLevel4 : MonoBehaviour
 	{
 	    // Reaching the end of the path unlocks Update's behaviour, and stopping the spline keeps
 	    // the bear in place for its taunts.
-	    initialAminamationFinished = true;
+	    initialAnimationFinished = true;
 		GetComponent<splineMove>().Stop();
 		GameObject.Find("Level4BearCollider").SetActive(false);	// disables invisible collider that shows the bear is dying after it gets a spear
 	}
@@ -166,7 +166,7 @@ public class BearLevel4 : MonoBehaviour
 	{
 	    // This sets the same flag as DelegateLastWaypoint but does not stop the spline or hide the
 	    // collider.
-	    initialAminamationFinished = true;
+	    initialAnimationFinished = true;
 	}
 	
 	private IEnumerator KillBearDialog(float time)

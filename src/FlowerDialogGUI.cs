@@ -44,9 +44,9 @@ public class FlowerDialogGUI : MonoBehaviour {
                 gameHUD.RequestReply(delegate (string reply)
                 {
 
-                    bool out_bool = int.TryParse(reply, out numberOfFlowers);
+                    bool accepted = int.TryParse(reply, out numberOfFlowers);
 
-                    if (out_bool)
+                    if (accepted)
                     {
                         GetComponent<PickFlowers>().PickFlowersWithCount(numberOfFlowers, delegate (int i)
                         {
@@ -56,7 +56,7 @@ public class FlowerDialogGUI : MonoBehaviour {
                         gameHUD.ShowCounter(counterImage, 0);
                     }
 
-                    return out_bool;
+                    return accepted;
                 }, "Type Here");
 
                 flowerDialogState = FlowerDialogState.waitingForReply;

@@ -71,12 +71,12 @@ public class FlowerPickStation : MonoBehaviour {
                 gameHUD.RequestReply(delegate (string reply)
                 {
 
-                    bool out_bool = int.TryParse(reply, out numberOfFlowers);
+                    bool accepted = int.TryParse(reply, out numberOfFlowers);
                 if (numberOfFlowers < 0 || numberOfFlowers > 399) {
                     flowerDialogState = FlowerDialogState.overlimit;
-                     out_bool = false; }
+                     accepted = false; }
 
-                    if (out_bool)
+                    if (accepted)
                     {
                         gameHUD.SetPromptText("OK! Let's pick some herbs!");
 
@@ -88,7 +88,7 @@ public class FlowerPickStation : MonoBehaviour {
                         gameHUD.ShowCounter(basketCounterImage, 0);
                     }
 
-                    return out_bool;
+                    return accepted;
                 }, "Type Here");
 
                 break;

@@ -179,7 +179,7 @@ public class GameHUD : MonoBehaviour
         // Score box
         DrawUserScore ();
         // Prompt
-        DrawPropmt ();
+        DrawPrompt ();
         if (upperPromptText != null) {
             DrawUpperPrompt ();
         }
@@ -206,7 +206,7 @@ public class GameHUD : MonoBehaviour
         }
     }
 
-    void DrawPropmt ()
+    void DrawPrompt ()
     {
         bool enterPressed = Event.current.keyCode == KeyCode.Return || Event.current.keyCode == KeyCode.KeypadEnter; 
         GUILayout.BeginArea (new Rect ((Screen.width - promptWidth) / 2, Screen.height - promptHeight - promptBottomMargin, promptWidth, promptHeight));

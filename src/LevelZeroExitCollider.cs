@@ -32,7 +32,7 @@ public class LevelZeroExitCollider : MonoBehaviour
 	
 	void StartOver()
 	{
-		LevelZeroPlayer player = LevelZeroPlayer.obj();
+		LevelZeroPlayer player = LevelZeroPlayer.ThePlayer();
 		if (player != null)
 		{
 			player.StartOver();

@@ -83,7 +83,7 @@ public class LevelZeroPlayer : MonoBehaviour
 		GameHUD.ShowMessage("You collided with " + other + ". Go back and start again.", () => { StartOver(); });			
 	}
 	
-	public static LevelZeroPlayer obj()
+	public static LevelZeroPlayer ThePlayer()
 	{
 		return singleton;
 	}
