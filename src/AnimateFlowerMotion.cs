@@ -80,7 +80,7 @@ public class AnimateFlowerMotion : MonoBehaviour
 		{
 			timeElapsed = 0.0f;
 			animationIsPlaying = true;
-			sparkles = Instantiate (sparkleEffect, transform.position, transform.rotation) as Transform;
+			sparkles = Instantiate (sparkleEffect, transform.position, transform.rotation);
 			sparkles.parent = transform;
 		}
 	}

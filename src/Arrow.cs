@@ -54,7 +54,7 @@ public class Arrow : MonoBehaviour
         // if the fire button is pressed, generate an arrow prefab and fire it 
         if (!isFired && Input.GetAxis("Fire1") != 0 && Time.time - lastFireTime > arrowDuration)
         {
-            Transform firedArrow = Instantiate(transform, transform.position, transform.rotation) as Transform;
+            Transform firedArrow = Instantiate(transform, transform.position, transform.rotation);
             firedArrow.GetComponent<Arrow>().isFired = true;
             firedArrow.GetComponent<Rigidbody>().isKinematic = false;         // untether arrow from the bow
             // Flight runs along -forward, matching the -Vector3.forward used when re-aiming in

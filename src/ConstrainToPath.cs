@@ -135,10 +135,8 @@ public class ConstrainToPath : MonoBehaviour
         Spline currentPath = currentPathObject.GetComponent<Spline>();
         Vector3 charPos = transform.position;
 
-        float distance = Vector3.Distance(charPos, closestPointOnPath);
         float currentIndex = currentPath.GetClosestPointParam(charPos);
         closestPointOnPath = currentPath.GetPositionOnSpline(currentIndex);
-        distance = Vector3.Distance(charPos, closestPointOnPath);
 
         wanderCounter++;
         PutBackOnPath(currentPath, currentIndex);

@@ -73,7 +73,6 @@ public class GameController : MonoBehaviour {
 
         if (useZFBrowser)
         {
-            Transform canvas = zfBrowser.transform.parent;
             zfBrowser.enabled = false;
             zfBrowser.gameObject.GetComponent<UnityEngine.UI.RawImage>().enabled = false;
             webListener.enabled = false;
@@ -94,7 +93,6 @@ public class GameController : MonoBehaviour {
         if (useZFBrowser)
         {
             Debug.Log("Enabling zfBrowser and RawImage components");
-            Transform canvas = zfBrowser.transform.parent;
             zfBrowser.enabled = true; 
             zfBrowser.gameObject.GetComponent<UnityEngine.UI.RawImage>().enabled = true;
             webListener.enabled = true;
@@ -179,7 +177,7 @@ public class GameController : MonoBehaviour {
     {
         // re-init the game state
         GameState gameState = GameState.TheState();
-        gameState.lives = 10;
+        gameState.lives = GameState.initialLives;
 
         // go to the beginning of the current event
         GameState.UserLevel currentUserLevel = gameState.currentUserLevel;

@@ -65,7 +65,7 @@ public class PickBerries : MonoBehaviour
 	{
 		if (sourceBerry != null)
 		{
-			animatedBerry = Instantiate(animatedBerryPrefab.transform, sourceBerry[pickIndex].transform.position, sourceBerry[pickIndex].transform.rotation) as Transform; 
+			animatedBerry = Instantiate(animatedBerryPrefab.transform, sourceBerry[pickIndex].transform.position, sourceBerry[pickIndex].transform.rotation); 
 			animatedBerry.GetComponent<AnimateBerryMotion>().ResetAnimation(this.transform, berryIndex);
 			berryIndex += 1;
 			pickIndex += 1;

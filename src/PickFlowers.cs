@@ -63,7 +63,7 @@ public class PickFlowers : MonoBehaviour
 	{
 		if (sourceFlower != null)
 		{
-			animatedFlower = Instantiate(animatedFlowerPrefab.transform, sourceFlower.transform.position, sourceFlower.transform.rotation) as Transform; 
+			animatedFlower = Instantiate(animatedFlowerPrefab.transform, sourceFlower.transform.position, sourceFlower.transform.rotation); 
 			animatedFlower.GetComponent<AnimateFlowerMotion>().ResetAnimation(this.transform, flowerIndex);
 			flowerIndex += 1;
 			

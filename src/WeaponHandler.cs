@@ -50,36 +50,36 @@ public class WeaponHandler : MonoBehaviour {
 		if (!animationIsPlaying && Input.GetAxis ("Fire1") != 0 && IsArmedWithItem ("lance") && destinationWeapon != null) {
 			animationIsPlaying = true;
 			timeElapsed = 0;
-			sourceWeapon = Instantiate (spear, spear.transform.position, spear.transform.rotation) as GameObject;
+			sourceWeapon = Instantiate (spear, spear.transform.position, spear.transform.rotation);
 			killWeapon = "lance";
 			Disarm ();
 			biasVector = Vector3.Normalize(destinationWeapon.position - sourceWeapon.transform.position);
 			biasVector = new Vector3(-biasVector.z, 0, biasVector.x);
-			sparkles = Instantiate (sparkleEffect, sourceWeapon.transform.position, sourceWeapon.transform.rotation) as Transform;
+			sparkles = Instantiate (sparkleEffect, sourceWeapon.transform.position, sourceWeapon.transform.rotation);
 			sparkles.parent = sourceWeapon.transform;
 		}
 		if (!animationIsPlaying && Input.GetAxis ("Fire1") != 0 && IsArmedWithItem ("knife")  && destinationWeapon != null) {
 			
 			animationIsPlaying = true;
 			timeElapsed = 0;
-			sourceWeapon = Instantiate (knife, knife.transform.position, knife.transform.rotation) as GameObject;
+			sourceWeapon = Instantiate (knife, knife.transform.position, knife.transform.rotation);
 			killWeapon = "knife";
 			Disarm ();
 			biasVector = Vector3.Normalize(destinationWeapon.position - sourceWeapon.transform.position);
 			biasVector = new Vector3(-biasVector.z, 0, biasVector.x);
-			sparkles = Instantiate (sparkleEffect, sourceWeapon.transform.position, sourceWeapon.transform.rotation) as Transform;
+			sparkles = Instantiate (sparkleEffect, sourceWeapon.transform.position, sourceWeapon.transform.rotation);
 			sparkles.parent = sourceWeapon.transform;
 		}
 		if (!animationIsPlaying && Input.GetAxis ("Fire1") != 0 && IsArmedWithItem ("tomahawk")  && destinationWeapon != null) {
 			print ("Saw fire for tomahawk");
 			animationIsPlaying = true;
 			timeElapsed = 0;
-			sourceWeapon = Instantiate (tomahawk, tomahawk.transform.position, tomahawk.transform.rotation) as GameObject;
+			sourceWeapon = Instantiate (tomahawk, tomahawk.transform.position, tomahawk.transform.rotation);
 			killWeapon = "tomahawk";
 			Disarm ();
 			biasVector = Vector3.Normalize(destinationWeapon.position - sourceWeapon.transform.position);
 			biasVector = new Vector3(-biasVector.z, 0, biasVector.x);
-			sparkles = Instantiate (sparkleEffect, sourceWeapon.transform.position, sourceWeapon.transform.rotation) as Transform;
+			sparkles = Instantiate (sparkleEffect, sourceWeapon.transform.position, sourceWeapon.transform.rotation);
 			sparkles.parent = sourceWeapon.transform;
 		}
 		if (animationIsPlaying) {
